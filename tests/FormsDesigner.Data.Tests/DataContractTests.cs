@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Runtime.Serialization;
 using System.Text;
 using System.Xml;
@@ -119,7 +120,7 @@ namespace FormsDesigner.Data.Tests
             array.Sort();
 
             Assert.Equal(new[] { 1, 2, 3 }, list.ConvertAll(g => g.Priority));
-            Assert.Equal(new[] { 1, 2, 3 }, new[] { ((Group)array[0]).Priority, ((Group)array[1]).Priority, ((Group)array[2]).Priority });
+            Assert.Equal(new[] { 1, 2, 3 }, array.Cast<Group>().Select(g => g.Priority));
             Assert.Throws<InvalidCastException>(() => new Group().CompareTo((object)"not a group"));
         }
 
@@ -179,9 +180,9 @@ namespace FormsDesigner.Data.Tests
         public void Contracts_SurviveDataContractSerialization()
         {
             string wire;
-            var group = RoundTrip(new Group { Id = Guid.NewGuid(), Name = "n", Rule = "r", SPGroupId = 4, Priority = 5 }, out wire);
-            Assert.Equal(new object[] { "n", "r", 4, 5 }, new object[] { group.Name, group.Rule, group.SPGroupId, group.Priority });
-            Assert.NotEqual(Guid.Empty, group.Id);
+            var sent = new Group { Id = Guid.NewGuid(), Name = "n", Rule = "r", SPGroupId = 4, Priority = 5 };
+            var group = RoundTrip(sent, out wire);
+            Assert.Equal(new object[] { sent.Id, "n", "r", 4, 5 }, new object[] { group.Id, group.Name, group.Rule, group.SPGroupId, group.Priority });
 
             var license = RoundTrip(new License { Type = LicenseType.Trial, RemainingDays = 10, Details = "d" }, out wire);
             Assert.DoesNotContain("ExpiryDate", wire);
