@@ -139,10 +139,10 @@ namespace FormsDesigner.Data
         {
             if (obj == null)
                 return false;
-            var objAs = obj as Group;
-            if (objAs == null)
+            var group = obj as Group;
+            if (group == null)
                 return false;
-            return Equals(objAs);
+            return Equals(group);
         }
 
         /// <summary>
